@@ -101,6 +101,18 @@ public class ChangeableSprite : MonoBehaviour
 		animations.Add(new SpriteAnimation(name, startFrame, endFrame, timeSpacing, wrapMode));
 	}
 	
+	// one still frame
+	public void AddNewAnimation(string name, int frame)
+	{
+		AddNewAnimation(name, frame, frame);
+	}
+	
+	// the frames from startFrame to endFrame, a frame each update, holding the last
+	public void AddNewAnimation(string name, int startFrame, int endFrame)
+	{
+		AddNewAnimation(name, startFrame, endFrame, 0, WrapMode.ClampForever);
+	}
+	
 	public void SetCurrentAnimation(string name)
 	{
 		// An unknown name gives null, and the currentAnimation setter then throws.

@@ -14,6 +14,9 @@ public class GamemodeManager : MonoBehaviour {
 	}
 	private static ArcadeMode arcadeMode;
 	private static CampaignMode campaignMode;
+	// the gamemode, chapter and level waiting to start (StartWithEquip's flow)
+	private static Gamemode pendingGamemode;
+	private static int pendingChapterIndex, pendingLevelIndex;
 	
 	// EVENTS
 	public delegate void AirborneBodyLandedHandler(GameObject body, bool playAudio);
@@ -89,6 +92,21 @@ public class GamemodeManager : MonoBehaviour {
 		// and Restart calls become no-ops.
 		arcadeMode.enabled = campaignMode.enabled = false;
 		_currentGamemode = Gamemode.none;
+	}
+	public static bool IsInGameplayMode() {
+		if(_currentGamemode == Gamemode.arcadeMode) {
+			return arcadeMode.isInGamePlayMode;
+		}
+		return _currentGamemode == Gamemode.campaignMode && campaignMode.isInGamePlayMode;
+	}
+	public LevelDirector.Level GetPendingLevel() {
+		if(pendingGamemode != Gamemode.campaignMode) {
+			return null;
+		}
+		return LevelDirector.instance.chapters[pendingChapterIndex].levels[pendingLevelIndex];
+	}
+	public void InitiatePendingGamemode() {
+		InitiateGamemode(pendingGamemode, pendingChapterIndex, pendingLevelIndex);
 	}
 	// Quit causes the mid game effect of a main menu transition
 	public static void QuitMidGame() {

@@ -69,11 +69,11 @@ public class LevelDirector : MonoBehaviour {
 
 		if (!Application.isEditor) {
 
-			// Outside the editor the lite product starts with all five chapters unlocked, but
+			// Outside the editor the paid product starts with all five chapters unlocked, but
 			// levels inside them stay locked unless already saved as unlocked.
-			if (Setup.instance.appProductType == AppProductType.ScubyeDooLite)
+			if (Setup.instance.appProductType == Setup.AppProductType.paid)
 			{	
-				// unlock remaining chapters in lite
+				// unlock remaining chapters in the paid product
 				chapters[1].unlocked = true;
 				chapters[2].unlocked = true;
 				chapters[3].unlocked = true;

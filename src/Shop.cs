@@ -62,6 +62,11 @@ public class Shop : MonoBehaviour
 		Debug.Log( "billingSupported = " + _billingSupported );
 	}
 	
+	public void RestoreTransactions()
+	{
+		IABAndroid.restoreTransactions();
+	}
+	
 	public void PurchaseProduct( string productID )
 	{
 		IABAndroid.purchaseProduct( productID );
