@@ -163,6 +163,9 @@ public static class Program
 			if(button != null && IsClickable(button))
 				Console.WriteLine("button " + PathOf(go));
 		}
+		// the HUD's tap-here marker sits at the screen point to tap
+		if(HUD.instance != null && HUD.instance.tapHereMarker.gameObject.active)
+			Console.WriteLine("tap here (" + Mathf.Round(HUD.instance.tapHereMarker.localPosition.x) + ", " + Mathf.Round(HUD.instance.tapHereMarker.localPosition.y) + ")");
 		Camera camera = Camera.main;
 		if(camera != null)
 		{

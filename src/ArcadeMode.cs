@@ -40,6 +40,8 @@ public class ArcadeMode : BaseGamemode {
 
 	public override void StartGame () {
 		base.StartGame();
+		// arcade has no level data to leave the menu's stage (the autopilot) as a level's first action does
+		SceneDirector.instance.ExitMenuScene();
 		
 		// Enter gameplay at the end of Level 3 music
 		System.Action playerAction = delegate() {

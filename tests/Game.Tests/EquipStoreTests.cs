@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Loader;
+using Xunit;
+
+/// <summary>
+/// Steps shared by the equip, arcade, pause and pickup tests.
+/// </summary>
+static class Given
+{
+	// A new run whose prefs hold one level unlocked before the start.
+	public static GameRun Unlocked(string level)
+	{
+		string prefsPath = new GameRun().prefsPath;
+		File.WriteAllText(prefsPath, level + ".unlocked\t1\n");
+		return new GameRun(prefsPath);
+	}
+
+	// Steps from the main menu of a run started on Unlocked("Chapter 2Level8") that unlock arcade as a player does: chapter 2,
+	// made paid by the test's own call, is bought, and its last level passed with the items that let the tapping player save enough.
+	public static object[] ArcadeUnlocked(GameRun game)
+	{
+		return new object[] { (Action)(() => {
+			game.Call("IABAndroid", "MarkPaidForTest", "chapt2");
+			Bought(game, "Rocket Fuel");
+			Bought(game, "Fire Jacket");
+			Bought(game, "Crash Mats");
+		}), "click Menu/Main/Story", "wait 1", "click Menu/Chapters/Chapter 2", "click Menu/Message/Confirm", "click Menu/Message/Cancel",
+			"click Menu/Chapters/Chapter 2", "wait 1", "click Menu/Levels/Grid/Level 8/Button", "click Menu/Equip/Rocket Fuel", "click Menu/Equip/Fire Jacket",
+			"click Menu/Equip/Crash Mats", "click Menu/Equip/Go", "wait 4", "click Menu/Skip", game.Catching(30), "screen",
+			(Action)(() => Assert.Contains("label Menu/Message/Text: Congratulations! You have unlocked Arcade Mode!", game.Screen())),
+			"click Menu/Message/OK", "click Menu/LevelEnd/Exit", "wait 5" };
+	}
+
+	// Buys one item with coins through the run's Bank, as the store's item buttons would (the scene's store has none).
+	public static void Bought(GameRun game, string itemName)
+	{
+		object setup = game.Call("UnityEngine.GameObject", "Find", "Setup");
+		Type bank = AssemblyLoadContext.GetLoadContext(setup.GetType().Assembly).Assemblies.First(assembly => assembly.GetName().Name == "Assembly-CSharp").GetType("Bank");
+		Assert.True((bool)bank.GetMethod("BuyWithCurrency", new[] { typeof(string), typeof(int) }).Invoke(bank.GetField("instance").GetValue(null), new object[] { itemName, 1 }));
+	}
+}
+
+public class EquipStoreTests
+{
+	[Fact]
+	public void AnEquippedItemIsSpentAtTheLevelStartAndOneWithNoneLeftSendsYouToTheStore()
+	{
+		GameRun game = Given.Unlocked("Chapter 1Level5");
+		game.Play("wait 22", (Action)(() => Given.Bought(game, "Crash Mats")), "click Menu/Main/Story", "wait 1", "click Menu/Chapters/Chapter 1", "wait 1",
+			"click Menu/Levels/Grid/Level 5/Button", "wait 1", "click Menu/Equip/Fire Jacket", "wait 1", "screen", (Action)(() => {
+				Assert.Contains("button Menu/Store/Back", game.Screen());
+				Assert.DoesNotContain("button Menu/Equip/Go", game.Screen());
+			}), "click Menu/Store/Back", "wait 1", "click Menu/Equip/Crash Mats", "click Menu/Equip/Go", "wait 3", "screen");
+		Assert.Contains("Flurry: usedCrashMats", game.Output);
+		Assert.Contains("stage CrashMatSet(Clone) (480, 80)", game.Screen());
+		Assert.Equal(0, game.Prefs()["Crash Mats"]);
+		game.AssertNoError();
+	}
+}
