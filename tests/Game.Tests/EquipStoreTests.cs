@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Runtime.Loader;
 using Xunit;
 
 /// <summary>
@@ -36,8 +34,7 @@ static class Given
 	// Buys one item with coins through the run's Bank, as the store's item buttons would (the scene's store has none).
 	public static void Bought(GameRun game, string itemName)
 	{
-		object setup = game.Call("UnityEngine.GameObject", "Find", "Setup");
-		Type bank = AssemblyLoadContext.GetLoadContext(setup.GetType().Assembly).Assemblies.First(assembly => assembly.GetName().Name == "Assembly-CSharp").GetType("Bank");
+		Type bank = game.Type("Bank");
 		Assert.True((bool)bank.GetMethod("BuyWithCurrency", new[] { typeof(string), typeof(int) }).Invoke(bank.GetField("instance").GetValue(null), new object[] { itemName, 1 }));
 	}
 }

@@ -91,8 +91,15 @@ public sealed class GameRun
 	/// </summary>
 	public object Call(string typeName, string method, params object[] args)
 	{
-		Type type = context.Assemblies.Select(assembly => assembly.GetType(typeName)).First(found => found != null);
-		return type.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+		return Type(typeName).GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+	}
+
+	/// <summary>
+	/// A class of the game, the engine or a plugin, as loaded in this run.
+	/// </summary>
+	public Type Type(string typeName)
+	{
+		return context.Assemblies.Select(assembly => assembly.GetType(typeName)).First(found => found != null);
 	}
 
 	/// <summary>

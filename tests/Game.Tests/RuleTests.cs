@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Loader;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -13,17 +12,10 @@ using Xunit;
 /// </summary>
 public class RuleTests
 {
-	// A class of the game, the engine or a plugin, as loaded in that run.
-	static Type GameType(GameRun game, string name)
-	{
-		return AssemblyLoadContext.GetLoadContext(game.Call("UnityEngine.GameObject", "Find", "GameController").GetType().Assembly).Assemblies
-			.Select(assembly => assembly.GetType(name)).First(type => type != null);
-	}
-
 	// The static instance of a class of the game in that run.
 	static dynamic Instance(GameRun game, string className)
 	{
-		return GameType(game, className).GetField("instance").GetValue(null);
+		return game.Type(className).GetField("instance").GetValue(null);
 	}
 
 	// A prefs file holding these lines ("key<TAB>int"), for a game to start on.
@@ -92,13 +84,13 @@ public class RuleTests
 			dynamic player = game.Call("UnityEngine.GameObject", "FindWithTag", "Player");
 			// enabled as a cannon's shot is
 			for(int i = 0; i < 6; i++)
-				Instance(game, "SpawnDirector").SpawnAtWorldPosition("AirborneBunny", player.transform.position).GetComponent(GameType(game, "AirborneBunny")).enabled = true;
+				Instance(game, "SpawnDirector").SpawnAtWorldPosition("AirborneBunny", player.transform.position).GetComponent(game.Type("AirborneBunny")).enabled = true;
 		}), "wait 0.1", "screen");
 		// five are caught and shown on the capacity meter, the sixth flies on
 		Assert.Contains("label HUD/Safe: 5", game.Screen());
 		Assert.Single(game.Screen(), line => line.StartsWith("stage AirborneBunny(Clone)"));
 		dynamic meter = Instance(game, "HUD").capacityMeter;
-		Assert.Equal("hud_capacity_on", meter.FindChild("Icon 5").GetComponent(GameType(game, "UISprite")).spriteName);
+		Assert.Equal("hud_capacity_on", meter.FindChild("Icon 5").GetComponent(game.Type("UISprite")).spriteName);
 		game.AssertNoError();
 	}
 
@@ -122,10 +114,10 @@ public class RuleTests
 			mark();
 		};
 		game.Play("wait 22", (Action)(() => game.Next(Given.ArcadeUnlocked(game))),
-			(Action)(() => GameType(game, "SpawnDirector").GetEvent("onSequenceComplete").AddEventHandler(null, onSequenceComplete)),
+			(Action)(() => game.Type("SpawnDirector").GetEvent("onSequenceComplete").AddEventHandler(null, onSequenceComplete)),
 			"click Menu/Main/Arcade", "wait 1", "click Menu/Equip/Go",
 			// a game that no lost bunny ends, so that it runs long enough
-			(Action)(() => GameType(game, "BaseGamemode").GetField("failsPerGame", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Instance(game, "ArcadeMode"), 1000)),
+			(Action)(() => game.Type("BaseGamemode").GetField("failsPerGame", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Instance(game, "ArcadeMode"), 1000)),
 			"wait 200", "click HUD/Pause", "click Menu/Pause/Panel/Quit", "wait 5",
 			(Action)(() => {
 				mark();
@@ -171,7 +163,7 @@ public class RuleTests
 		GameRun game = new GameRun();
 		bool completed = false, stoppedCompleted = false;
 		Action<string, Action> run = (actions, onComplete) => Instance(game, "LevelDirector").RunNewActionSequence(
-			((dynamic)Activator.CreateInstance(GameType(game, "XMLParser"))).Parse("<root>" + actions + "</root>"), onComplete);
+			((dynamic)Activator.CreateInstance(game.Type("XMLParser"))).Parse("<root>" + actions + "</root>"), onComplete);
 		Func<string, bool> shows = start => game.Screen().Any(line => line.StartsWith(start));
 		game.Play("wait 22", (Action)(() => run(Spawn("leftStage", "One", " wait=\"2\"")
 			+ "<action subject=\"WiseBunny\" class=\"Actor\" method=\"SayLines\" wait=\"onActorTalkComplete\"><arg type=\"System.Array\"><element value=\"Hold on while I say this line.\"/></arg></action>"
