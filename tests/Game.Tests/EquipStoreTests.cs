@@ -10,9 +10,15 @@ static class Given
 	// A new run whose prefs hold one level unlocked before the start.
 	public static GameRun Unlocked(string level)
 	{
-		string prefsPath = new GameRun().prefsPath;
-		File.WriteAllText(prefsPath, level + ".unlocked\t1\n");
-		return new GameRun(prefsPath);
+		return Prefs(level + ".unlocked\t1");
+	}
+
+	// A new run whose prefs hold these lines ("key<TAB>int") before the start.
+	public static GameRun Prefs(params string[] lines)
+	{
+		GameRun game = new GameRun();
+		File.WriteAllLines(game.prefsPath, lines);
+		return game;
 	}
 
 	// Steps from the main menu of a run started on Unlocked("Chapter 2Level8") that unlock arcade as a player does: chapter 2,

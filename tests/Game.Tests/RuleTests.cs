@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -16,14 +15,6 @@ public class RuleTests
 	static dynamic Instance(GameRun game, string className)
 	{
 		return game.Type(className).GetField("instance").GetValue(null);
-	}
-
-	// A prefs file holding these lines ("key<TAB>int"), for a game to start on.
-	static string PrefsWith(params string[] lines)
-	{
-		string path = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".prefs");
-		File.WriteAllLines(path, lines);
-		return path;
 	}
 
 	[Fact]
@@ -53,7 +44,7 @@ public class RuleTests
 	public void ProgressIsKeptAndDeleteLeavesChapterUnlocks()
 	{
 		// a previous game passed chapter 1 level 1 with two stars and unlocked level 2; this one buys chapter 2, then deletes progress
-		GameRun game = new GameRun(PrefsWith("Chapter 1Level1.passed\t1", "Chapter 1Level1.stars\t2", "Chapter 1Level1.bunniesSaved_best\t7", "Chapter 1Level2.unlocked\t1"));
+		GameRun game = Given.Prefs("Chapter 1Level1.passed\t1", "Chapter 1Level1.stars\t2", "Chapter 1Level1.bunniesSaved_best\t7", "Chapter 1Level2.unlocked\t1");
 		game.Play("wait 22", (Action)(() => game.Call("IABAndroid", "MarkPaidForTest", "chapt2")), "click Menu/Main/Story", "wait 1", "screen",
 			(Action)(() => Assert.Contains("label Menu/Chapters/Chapter 1/Stars: 02", game.Screen())),
 			"click Menu/Chapters/Chapter 2", "click Menu/Message/Confirm", "click Menu/Message/Cancel", "wait 1",
