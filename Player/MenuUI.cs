@@ -1,7 +1,7 @@
 // The host's part (not the game): the NGUI side of scene 1, built in code: the HUD (counters, success
 // bar, capacity meter "Icon 1".."Icon 5", texts, tap marker, arrow, speech bubble, pause button) and
 // the Menu with every panel and widget its fields name (main, options, credits, chapters with their
-// ChapterPanels, the level grid "Level 1".."Level 8", store, equip rows, more, share, pause, level end
+// ChapterPanels, the level grid "Level 1".."Level 8", store rows, equip rows, more, share, pause, level end
 // stats, skip button, black overlay, message and confirmation window, rate popup). Each button is an
 // object with a collider that sends the message its NGUI button sent (Button.cs). Panels that the Menu
 // switches on with SetActiveRecursively start inactive.
@@ -128,9 +128,12 @@ public static class MenuUI
 		Make.Button("Back", levels, menuObject, "OnBackButtonReleased", "level");
 		levels.SetActiveRecursively(false);
 
-		// store, with its header and the coins display
+		// store: a row for each item the equip menu offers, with its header and the coins display
 		GameObject store = Make.Obj("Store", menuObject);
 		menu.storeObject = store;
+		StoreRow(store, "Crash Mats");
+		StoreRow(store, "Fire Jacket");
+		StoreRow(store, "Rocket Fuel");
 		Make.Button("Back", store, menuObject, "OnBackButtonReleased", "store");
 		store.SetActiveRecursively(false);
 		menu.storeHeaderObject = Make.Sprite("StoreHeader", menuObject, "store_header").gameObject;
@@ -257,6 +260,15 @@ public static class MenuUI
 		item.buyLabel = Make.Label("Buy", row, "Buy");
 		item.equipSound = Make.Sound("Equip", 0.2f);
 		item.unequipSound = Make.Sound("Unequip", 0.2f);
+	}
+
+	static void StoreRow(GameObject store, string itemName)
+	{
+		GameObject row = Make.Button(itemName, store, null, "Buy");
+		row.GetComponent<Button>().target = row;
+		StoreItem item = row.AddComponent<StoreItem>();
+		item.itemName = itemName;
+		item.priceLabel = Make.Label("Price", row, "");
 	}
 
 	static void BuildHUD(GameObject hudObject, GameObject menuObject)

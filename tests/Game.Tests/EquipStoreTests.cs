@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -25,37 +26,44 @@ static class Given
 	// made paid by the test's own call, is bought, and its last level passed with the items that let the tapping player save enough.
 	public static object[] ArcadeUnlocked(GameRun game)
 	{
-		return new object[] { (Action)(() => {
-			game.Call("IABAndroid", "MarkPaidForTest", "chapt2");
-			Bought(game, "Rocket Fuel");
-			Bought(game, "Fire Jacket");
-			Bought(game, "Crash Mats");
-		}), "click Menu/Main/Story", "wait 1", "click Menu/Chapters/Chapter 2", "click Menu/Message/Confirm", "click Menu/Message/Cancel",
+		return new object[] { (Action)(() => game.Call("IABAndroid", "MarkPaidForTest", "chapt2")), Bought(game, "Menu/Main", "Rocket Fuel", "Fire Jacket", "Crash Mats"),
+			"click Menu/Main/Story", "wait 1", "click Menu/Chapters/Chapter 2", "click Menu/Message/Confirm", "click Menu/Message/Cancel",
 			"click Menu/Chapters/Chapter 2", "wait 1", "click Menu/Levels/Grid/Level 8/Button", "click Menu/Equip/Rocket Fuel", "click Menu/Equip/Fire Jacket",
 			"click Menu/Equip/Crash Mats", "click Menu/Equip/Go", "wait 4", "click Menu/Skip", game.Catching(30), "screen",
 			(Action)(() => Assert.Contains("label Menu/Message/Text: Congratulations! You have unlocked Arcade Mode!", game.Screen())),
 			"click Menu/Message/OK", "click Menu/LevelEnd/Exit", "wait 5" };
 	}
 
-	// Buys one item with coins through the run's Bank, as the store's item buttons would (the scene's store has none).
-	public static void Bought(GameRun game, string itemName)
+	// A step that buys one of each item with coins as a player does: the Store button of the menu shown (main or equip), the item rows, Back.
+	public static Action Bought(GameRun game, string menu, params string[] itemNames)
 	{
-		Type bank = game.Type("Bank");
-		Assert.True((bool)bank.GetMethod("BuyWithCurrency", new[] { typeof(string), typeof(int) }).Invoke(bank.GetField("instance").GetValue(null), new object[] { itemName, 1 }));
+		return () => game.Next(new object[] { "click " + menu + "/Store", "wait 1" }.Concat(itemNames.Select(name => "click Menu/Store/" + name))
+			.Concat(new object[] { "click Menu/Store/Back", "wait 1" }).ToArray());
 	}
 }
 
 public class EquipStoreTests
 {
 	[Fact]
-	public void AnEquippedItemIsSpentAtTheLevelStartAndOneWithNoneLeftSendsYouToTheStore()
+	public void TheStoreSellsAnItemForCoinsThatIsSpentAtTheLevelStartAndOneWithNoneLeftSendsYouToTheStore()
 	{
 		GameRun game = Given.Unlocked("Chapter 1Level5");
-		game.Play("wait 22", (Action)(() => Given.Bought(game, "Crash Mats")), "click Menu/Main/Story", "wait 1", "click Menu/Chapters/Chapter 1", "wait 1",
+		game.Play("wait 22", "click Menu/Main/Store", "wait 1", "click Menu/Store/Crash Mats", "screen", (Action)(() => {
+				Assert.Contains("label Menu/Coins/Label: 400", game.Screen());
+				Assert.Equal(400, game.Prefs()["coins"]);
+				Assert.Equal(1, game.Prefs()["Crash Mats"]);
+			}), "click Menu/Store/Rocket Fuel", "click Menu/Store/Rocket Fuel", "click Menu/Store/Rocket Fuel", "click Menu/Store/Rocket Fuel",
+			"click Menu/Store/Crash Mats", "screen", (Action)(() => {
+				// the last buy is refused: no coins are left
+				Assert.Contains("label Menu/Coins/Label: 0", game.Screen());
+				Assert.Equal(0, game.Prefs()["coins"]);
+				Assert.Equal(1, game.Prefs()["Crash Mats"]);
+			}), "click Menu/Store/Back", "wait 1", "click Menu/Main/Story", "wait 1", "click Menu/Chapters/Chapter 1", "wait 1",
 			"click Menu/Levels/Grid/Level 5/Button", "wait 1", "click Menu/Equip/Fire Jacket", "wait 1", "screen", (Action)(() => {
 				Assert.Contains("button Menu/Store/Back", game.Screen());
 				Assert.DoesNotContain("button Menu/Equip/Go", game.Screen());
-			}), "click Menu/Store/Back", "wait 1", "click Menu/Equip/Crash Mats", "click Menu/Equip/Go", "wait 3", "screen");
+			}), "click Menu/Store/Back", "wait 1", "screen", (Action)(() => Assert.Contains("label Menu/Equip/Crash Mats/Quantity: 1\\nLeft", game.Screen())),
+			"click Menu/Equip/Crash Mats", "click Menu/Equip/Go", "wait 3", "screen");
 		Assert.Contains("Flurry: usedCrashMats", game.Output);
 		Assert.Contains("stage CrashMatSet(Clone) (480, 80)", game.Screen());
 		Assert.Equal(0, game.Prefs()["Crash Mats"]);

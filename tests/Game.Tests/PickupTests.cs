@@ -72,7 +72,7 @@ public class PickupTests
 	{
 		GameRun game = Given.Unlocked("Chapter 1Level8");
 		int flight = 0;
-		game.Play(ToLevel(8, (Action)(() => { if(jacket) Given.Bought(game, "Fire Jacket"); }), "click Menu/Equip/Fire Jacket", "click Menu/Equip/Go", "wait 4", "click Menu/Skip",
+		game.Play(ToLevel(8, jacket ? Given.Bought(game, "Menu/Equip", "Fire Jacket") : () => { }, "click Menu/Equip/Fire Jacket", "click Menu/Equip/Go", "wait 4", "click Menu/Skip",
 			Chase(game, "Fireball(Clone)", 1), Flight(game, pixels => flight = pixels)));
 		game.AssertNoError();
 		return flight;
