@@ -1,6 +1,6 @@
 // The host's part (not the game): stands in for an NGUI button's message component. Tapping the
 // button (the Player's "click PATH") sends its message, with its string argument if it has one, to
-// its target, as the NGUI button of the original scene did.
+// its target, as the NGUI button of the original scene did; a button with two of them sends both.
 using UnityEngine;
 
 /// <summary>

@@ -180,6 +180,10 @@ public static class MenuUI
 		Make.Button("Resume", pausePanel, menuObject, "TogglePaused");
 		Make.Button("Restart", pausePanel, menuObject, "RestartFromPaused");
 		Make.Button("Quit", pausePanel, menuObject, "QuitFromPaused");
+		// Store leaves the pause, then opens the store mid-game: one button with two messages
+		Button pauseStore = Make.Button("Store", pausePanel, menuObject, "TogglePaused").AddComponent<Button>();
+		pauseStore.target = menuObject;
+		pauseStore.message = "EnterStoreMidGame";
 		pause.SetActiveRecursively(false);
 
 		// level end stats: a panel switched on and off; its buttons pop up by scale

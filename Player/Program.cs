@@ -2,7 +2,8 @@
 // builds in code (0 "Startup", 1 "Menu"), starts scene 0 on the engine stand-in, runs frames in
 // simulated time and reads commands, one a line, from standard input until "quit" or the end of input.
 //   wait SECONDS   run frames for that many seconds
-//   click PATH     tap the button at that path (an active button whose collider is enabled)
+//   click PATH     tap the button at that path (an active button whose collider is enabled); each of
+//                  its Button components sends its message, in order
 //   tap X Y        a touch at that screen point (it begins on the next frame)
 //   key escape     the Android back key (on the next frame)
 //   screen         the labels shown, the buttons that can be clicked, the stage objects on screen
@@ -103,7 +104,8 @@ public static class Program
 		else if(!IsClickable(button))
 			Console.WriteLine("cannot click " + path + " now");
 		else
-			button.Click();
+			foreach(Button each in go.GetComponentsInChildren<Button>().Where(component => component.gameObject == go))
+				each.Click();
 	}
 
 	/// <summary>
