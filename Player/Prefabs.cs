@@ -1,9 +1,9 @@
 // The host's part (not the game): the prefabs of scene 1 and its two persistent characters, built in
 // code. Every spawnable that the code and the spawn data name, and every subject that the level data
 // brings in, is a prefab of the SpawnDirector named as the data names it, with the components its
-// scripts need and the named sprite parts their animators look up. SpawnDirector sends OnSpawn and
-// OnPool to what it spawns and pools, and SendMessage wants a receiver, so each spawnable has a
-// component that answers both. Art, sound and animation clips are blank.
+// scripts need and the named sprite parts their animators look up. SpawnDirector sends OnPool to what
+// it pools, and SendMessage wants a receiver, so each spawnable has a component that answers it (the
+// OnSpawn sent to what it spawns may go unanswered). Art, sound and animation clips are blank.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,11 +28,7 @@ public static class Prefabs
 		shadow = Engine.Prefab(shadowObject).transform;
 
 		// what the code spawns
-		// A saved bunny hops off stage by its animator; its BunnyHop (for the bunnies an AirBag
-		// catches) stays off, as its FixedUpdate would keep a paused bunny standing idle.
-		GameObject bunny = Bunny("Bunny", false);
-		bunny.AddComponent<BunnyHop>().enabled = false;
-		Spawnable(bunny);
+		Spawnable(Bunny("Bunny", false));
 
 		GameObject ghost = new GameObject("BunnyGhost");
 		Make.Mesh(ghost);
@@ -163,12 +159,6 @@ public static class Prefabs
 		Make.Mesh(bunnyBall);
 		bunnyBall.AddComponent<BunnyBall>();
 		Spawnable(bunnyBall);
-
-		GameObject airBag = new GameObject("AirBag");
-		airBag.AddComponent<BoxCollider>().size = new Vector3(3, 1, 1);
-		Make.Mesh(airBag);
-		airBag.AddComponent<AirBag>().bunnyBallPrefab = bunnyBall.transform;
-		Spawnable(airBag);
 
 		GameObject crowd = new GameObject("Crowd");
 		Crowd crowdScript = crowd.AddComponent<Crowd>();

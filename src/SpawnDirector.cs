@@ -211,7 +211,7 @@ public class SpawnDirector : MonoBehaviour
 
 		/// <summary>
 		/// Takes an instance from the pool, or makes one, puts it at position in play and sends it
-		/// "OnSpawn".
+		/// "OnSpawn" (which a spawnable may leave unanswered).
 		/// </summary>
 		public GameObject ReleaseInstance(Vector3 position)
 		{
@@ -230,7 +230,7 @@ public class SpawnDirector : MonoBehaviour
 
 			released.layer = prefab.gameObject.layer;
 			released.active = true;
-			released.SendMessage("OnSpawn");
+			released.SendMessage("OnSpawn", SendMessageOptions.DontRequireReceiver);
 			return released;
 		}
 	}

@@ -534,7 +534,7 @@ namespace UnityEngine
 		/// <summary>
 		/// GameObject.SendMessage: every script of an active object with a method of that name.
 		/// </summary>
-		internal static void SendMessage(GameObject go, string name, object value)
+		internal static void SendMessage(GameObject go, string name, object value, bool requireReceiver = true)
 		{
 			if(go.destroyed || go.isPrefab || !go.activeInHierarchy)
 				return;
@@ -545,7 +545,7 @@ namespace UnityEngine
 				if(script != null && !script.destroyed && Send(script, name, value))
 					received = true;
 			}
-			if(!received)
+			if(!received && requireReceiver)
 				Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's GameObject: components, tag, layer, activation (Unity 4's `active` and
-// SetActiveRecursively), SendMessage, and the static Find / FindWithTag lookups.
+// SetActiveRecursively), SendMessage (with or without a receiver required), and the static Find / FindWithTag lookups.
 using System;
 using System.Collections.Generic;
 
@@ -79,6 +79,11 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value)
 		{
 			Engine.SendMessage(this, methodName, value);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options)
+		{
+			Engine.SendMessage(this, methodName, null, options == SendMessageOptions.RequireReceiver);
 		}
 
 		public Component GetComponent(Type type)
@@ -218,5 +223,14 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
+	}
+
+	/// <summary>
+	/// Whether SendMessage logs an error when no script of the object has the method.
+	/// </summary>
+	public enum SendMessageOptions
+	{
+		RequireReceiver,
+		DontRequireReceiver
 	}
 }

@@ -29,7 +29,7 @@ static class Given
 		return new object[] { (Action)(() => game.Call("IABAndroid", "MarkPaidForTest", "chapt2")), Bought(game, "Menu/Main", "Rocket Fuel", "Fire Jacket", "Crash Mats"),
 			"click Menu/Main/Story", "wait 1", "click Menu/Chapters/Chapter 2", "click Menu/Message/Confirm", "click Menu/Message/Cancel",
 			"click Menu/Chapters/Chapter 2", "wait 1", "click Menu/Levels/Grid/Level 8/Button", "click Menu/Equip/Rocket Fuel", "click Menu/Equip/Fire Jacket",
-			"click Menu/Equip/Crash Mats", "click Menu/Equip/Go", "wait 4", "click Menu/Skip", game.Catching(30), "screen",
+			"click Menu/Equip/Crash Mats", "click Menu/Equip/Go", "wait 4", game.Catching(30), "screen",
 			(Action)(() => Assert.Contains("label Menu/Message/Text: Congratulations! You have unlocked Arcade Mode!", game.Screen())),
 			"click Menu/Message/OK", "click Menu/LevelEnd/Exit", "wait 5" };
 	}
