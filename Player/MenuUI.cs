@@ -1,7 +1,7 @@
 // The host's part (not the game): the NGUI side of scene 1, built in code: the HUD (counters, success
 // bar, capacity meter "Icon 1".."Icon 5", texts, tap marker, arrow, speech bubble, pause button) and
 // the Menu with every panel and widget its fields name (main, options, credits, chapters with their
-// ChapterPanels, the level grid "Level 1".."Level 8", store rows, equip rows, more, share, pause, level end
+// ChapterPanels, the level grid "Level 1".."Level 8", store and equip rows, more, share, pause, level end
 // stats, skip button, black overlay, message and confirmation window, rate popup). Each button is an
 // object with a collider that sends the message its NGUI button sent (Button.cs). Panels that the Menu
 // switches on with SetActiveRecursively start inactive.

@@ -1,5 +1,6 @@
 // Stand-in for Unity's GameObject: components, tag, layer, activation (Unity 4's `active` and
-// SetActiveRecursively), SendMessage (with or without a receiver required), and the static Find / FindWithTag lookups.
+// SetActiveRecursively), SendMessage (with or without a receiver required), and the static Find /
+// FindWithTag lookups.
 using System;
 using System.Collections.Generic;
 
