@@ -52,9 +52,8 @@ public class ArcadeMode : BaseGamemode {
 			sequencesRun = 0;
             // Reset default time scale
             TimeManager.instance.defaultTimeScale = 1f;
-            // The stamp is realtime, but Update measures against timeSinceLevelLoad. The first
-            // delta mixes the two clocks.
-            sequenceStart_timestamp = Time.realtimeSinceStartup;
+            // Stamped on the clock that Update measures against.
+            sequenceStart_timestamp = Time.timeSinceLevelLoad;
 		};
 		musicController.PlayMusic("Level 3", true, playerAction);
 	}

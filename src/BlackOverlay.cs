@@ -61,15 +61,14 @@ public class BlackOverlay : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// t starts at 1, so the fade always lasts about one second; duration only scales alpha. With
-	/// duration 2 alpha starts near 0.5.
+	/// Alpha falls from 1 to 0 over duration seconds.
 	/// </summary>
 	IEnumerator FadeInRoutine (float duration, System.Action onComplete) {
 		// The loading label is hidden whenever the screen starts to clear.
 		loadingLabelIsVisible = false;
 		blackOverlay.alpha = 1;
 		blackOverlay.enabled = true;
-		float t = 1;
+		float t = duration;
 		while (t > 0) {
 			t -= Time.deltaTime;
 			blackOverlay.alpha = t / duration;

@@ -396,7 +396,7 @@ public class BunnyAnimator : CharacterAnimator {
 			float startAnimationTime = animation["tightrope_calm"].time;
 			float duration = Random.Range(.15f, .4f);
 			float t = 0f;
-			while(t < duration) {
+			while(t < 1) {
 				// Dividing by duration scales how fast t reaches 1, so each step's length depends
 				// on the random duration.
 				t += Time.deltaTime / duration;

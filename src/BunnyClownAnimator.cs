@@ -54,6 +54,8 @@ public class BunnyClownAnimator : CharacterAnimator {
 		mouth.AddNewAnimation("happy", 0, 0, 0, WrapMode.ClampForever);
 		mouth.AddNewAnimation("talking", 1, 1, 0, WrapMode.ClampForever);
 		mouth.AddNewAnimation("vacant", 2, 2, 0, WrapMode.ClampForever);
+		// the closed mouth is the vacant frame
+		mouth.AddNewAnimation("closed", 2, 2, 0, WrapMode.ClampForever);
 		mouth.AddNewAnimation("scared", 3, 3, 0, WrapMode.ClampForever);
 		mouth.AddNewAnimation("stunned", 4, 4, 0, WrapMode.Loop);
 		mouth.AddNewAnimation("dead", 5, 5, 0, WrapMode.ClampForever);
@@ -242,8 +244,8 @@ public class BunnyClownAnimator : CharacterAnimator {
 				animation.CrossFade("juggling", .3f);
 				animation.wrapMode = WrapMode.Loop;	
 
-				// Normalized speed scales by clip length, so juggling runs 1.4 times its normal
-				// rate whatever its length.
+				// Normalized speed is in cycles a second, so juggling runs 1.4 cycles a second
+				// whatever its length.
 				animation["juggling"].normalizedSpeed = 1.4f;
 			}}
 
@@ -369,9 +371,8 @@ public class BunnyClownAnimator : CharacterAnimator {
 			float duration = Random.Range(0.15f, 0.4f);
 			float t = 0;
 			
-			while(t < duration) {
-				// t grows by deltaTime/duration, so it reaches 1 after roughly duration squared
-				// seconds, e.g. 0.09 s for 0.3.
+			while(t < 1) {
+				// t grows by deltaTime/duration, so it reaches 1 after duration seconds.
 				t += Time.deltaTime / duration;
 
 				// Drags the paused clip's time toward a value within 0.05 of zero, giving a small

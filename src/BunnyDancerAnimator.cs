@@ -51,6 +51,8 @@ public class BunnyDancerAnimator : CharacterAnimator
 		mouth.AddNewAnimation("happy", 0, 0, 0, WrapMode.ClampForever);
 		mouth.AddNewAnimation("talking", 1, 1, 0, WrapMode.ClampForever);
 		mouth.AddNewAnimation("vacant", 2, 2, 0, WrapMode.ClampForever);
+		// the closed mouth is the vacant frame
+		mouth.AddNewAnimation("closed", 2, 2, 0, WrapMode.ClampForever);
 		mouth.AddNewAnimation("scared", 3, 3, 0, WrapMode.ClampForever);
 		mouth.AddNewAnimation("stunned", 4, 4, 0, WrapMode.Loop);
 		mouth.AddNewAnimation("dead", 5, 5, 0, WrapMode.ClampForever);
@@ -356,9 +358,8 @@ public class BunnyDancerAnimator : CharacterAnimator
 			float startAnimationTime = animation["tightrope_calm"].time;
 			float duration = UnityEngine.Random.Range(0.15f,0.4f);
 			float t=0f;
-			while(t < duration){
-				// t is divided by duration twice in effect, so it reaches 1 faster than the chosen
-				// duration; each twitch lasts about the square of it in seconds.
+			while(t < 1){
+				// t reaches 1 after the chosen duration, so each twitch lasts that many seconds.
 				t += Time.deltaTime/duration;
 				animation["tightrope_calm"].time = Mathf.Lerp(startAnimationTime,smallRand,t);
 				yield return null;

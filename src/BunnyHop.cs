@@ -75,8 +75,8 @@ public class BunnyHop : MonoBehaviour
 		hopTimer -= Time.deltaTime;
 		
 		// Speed falls in a straight line from its top value at the start of the hop to zero at the
-		// end.
-		transform.position += Vector3.right * direction * (hopTimer / hopDuration) * hopDistance * Time.deltaTime; //ease speed
+		// end; the top value is twice the average, so the hop covers hopDistance.
+		transform.position += Vector3.right * direction * (hopTimer / hopDuration) * (2 * hopDistance / hopDuration) * Time.deltaTime; //ease speed
 		// Half a sine wave over the hop: 0 at both ends and 0.25 halfway.
 		float height = Mathf.Sin((1 - hopTimer / hopDuration) * Mathf.PI) * hopHeight; //floats
 		// y is set outright from the floor every step, so any vertical drift is thrown away.

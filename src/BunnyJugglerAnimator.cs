@@ -375,7 +375,7 @@ public class BunnyJugglerAnimator : CharacterAnimator {
 			float startAnimationTime = animation["tightrope_calm"].time;
 			float duration = Random.Range(0.15f, 0.4f);
 			float t = 0;
-			while(t < duration)
+			while(t < 1)
 			{
 				t += Time.deltaTime/duration;
 				animation["tightrope_calm"].time = Mathf.Lerp(startAnimationTime, smallRand, t);

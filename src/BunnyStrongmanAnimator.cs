@@ -53,6 +53,8 @@ public class BunnyStrongmanAnimator : CharacterAnimator {
         mouth.AddNewAnimation("happy", 0, 0, 0, WrapMode.ClampForever);
         mouth.AddNewAnimation("talking", 1, 1, 0, WrapMode.ClampForever);
         mouth.AddNewAnimation("vacant", 2, 2, 0, WrapMode.ClampForever);
+        // the closed mouth is the vacant frame
+        mouth.AddNewAnimation("closed", 2, 2, 0, WrapMode.ClampForever);
         mouth.AddNewAnimation("scared", 3, 3, 0, WrapMode.ClampForever);
         mouth.AddNewAnimation("stunned", 4, 4, 0, WrapMode.Loop);
         mouth.AddNewAnimation("dead", 5, 5, 0, WrapMode.ClampForever);
@@ -60,9 +62,6 @@ public class BunnyStrongmanAnimator : CharacterAnimator {
 
         this.animationMacros = new Dictionary<string, Action>() {
             { "idle", delegate() {
-                // The mouth registers no "closed" clip (only happy, talking, vacant, scared,
-                // stunned, dead and cry), so the mouth is left to whatever SetCurrentAnimation
-                // does with an unknown name.
                 GetChangableSprite("mouth_mc").SetCurrentAnimation("closed");
 
                 GetChangableSprite("eye_L_mc").SetCurrentAnimation("blink");
@@ -391,10 +390,9 @@ public class BunnyStrongmanAnimator : CharacterAnimator {
 
             float duration = UnityEngine.Random.Range(0.15f, 0.4f);
             float t = 0;
-            while (t < duration)
+            while (t < 1)
             {
-                // t is divided by duration and the step is scaled again, so the lerp covers
-                // duration² seconds. For example, a duration of 0.4 gives roughly 0.16 s.
+                // t is divided by duration, so the lerp covers duration seconds.
                 t += Time.deltaTime / duration;
                 animation["tightrope_calm"].time = Mathf.Lerp(startAnimationTime, smallRand, t);
                 yield return null;

@@ -244,7 +244,7 @@ public class CampaignMode : BaseGamemode {
 		AchievementManager.Instance.Achievement("allStarCh" + (currentChapterIndex + 1), starProgress);
 		Debug.Log(starProgress + "% of chapter " + (currentChapterIndex + 1) + " stars won");
 		
-		if(levelDirector.chapters[currentChapterIndex].stars == 3) {
+		if(levelDirector.chapters[currentChapterIndex].levels[currentLevelIndex].stars == 3) {
 			AchievementManager.Instance.Achievement("star3Lvl");
 		}
 	}

@@ -92,9 +92,8 @@ public class CannonSpawn : MonoBehaviour
 				// cannon the long way.
 				transform.localEulerAngles = new Vector3(0f, 0f, Mathf.LerpAngle(targetAngle, startAngle, _x));
 
-				// Raw euler difference can jump by about 360 when the angle wraps, giving a large
-				// one-frame spin of sparks and crank.
-				float angleDelta = transform.localEulerAngles.z - oldAngle;
+				// The shortest difference, so a crossing of 0/360 does not count as a full turn.
+				float angleDelta = Mathf.DeltaAngle(oldAngle, transform.localEulerAngles.z);
 				// Multiplied by root scale x so a mirrored cannon turns its sparks the matching
 				// way.
 				sparks.localEulerAngles += Vector3.forward * angleDelta * transform.root.localScale.x;

@@ -8,11 +8,11 @@ public class CrashMatManager : MonoBehaviour
 	public CrashMat[] crashMats;
 	private int crashMatsLeft;
 	
-	void OnEnable()
+	void Awake()
 	{
 		foreach(CrashMat crashMat in crashMats)
 		{
-			// This adds handlers on every enable; crashMatsLeft is set again on each spawn.
+			// One handler a mat for the object's life; crashMatsLeft is set again on each spawn.
 			crashMat.onFadeOutComplete += ()=>
 			{
 				crashMatsLeft --;

@@ -75,22 +75,22 @@ public class DepthManager : MonoBehaviour {
 		sortedGroups = sortedGroups.OrderBy(item => item.index).ToList<SortedGroup>();
 		
 		foreach(SortedGroup sg in sortedGroups) {
-			int posIndex = 0;			
+			int posIndex = sg.transforms.Count(item => item != null);			
 			// Walking backwards lets destroyed entries be removed in place without skipping the
-			// next one. It also means the last-added live object ends up at z 0, and older ones
-			// get higher z.
+			// next one. Depth counts down from the number of live entries, so the last-added keeps
+			// the highest z, as AddObjectToGroup gave it.
 			for(int iT = sg.transforms.Count - 1; iT >= 0; iT--) {
 				Transform curT = sg.transforms[iT];
 				if(curT == null) sg.transforms.RemoveAt(iT);
 				else {
-					// Depth restarts at 0 in each group. Live entries get consecutive integers, so
+					// Depth runs from 1 up in each group. Live entries get consecutive integers, so
 					// removed nulls leave no gaps.
 					curT.position = new Vector3(curT.position.x, curT.position.y, posIndex);
 					SphereCollider sphereCol = curT.GetComponent<SphereCollider>();
 					if (sphereCol) sphereCol.center = new Vector3(sphereCol.center.x, sphereCol.center.y, -curT.position.z / curT.localScale.z);
 					BoxCollider boxCol = curT.GetComponent<BoxCollider>();
 					if (boxCol) boxCol.center = new Vector3(boxCol.center.x, boxCol.center.y, -curT.position.z / curT.localScale.z);
-					posIndex++;
+					posIndex--;
 				}
 			}
 		}

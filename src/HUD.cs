@@ -178,9 +178,9 @@ public class HUD : MonoBehaviour
     {
         this.successBarFill.fillAmount = ratio;
 
-        for (int i = this.successBarStars.Length - 1; i >= 0; i--)
+        for (int i = 0; i < this.successBarStars.Length; i++)
         {
-            // Scanned from the top star down with starsWon as a guard, so each star lights once
+            // Scanned from the bottom star up with starsWon as a guard, so each star lights once
             // and only in order; a fill that jumps past several marks lights them all in one call.
             if (ratio >= this.ratios[i] && this.starsWon <= i)
             {

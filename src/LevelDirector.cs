@@ -279,7 +279,7 @@ public class LevelDirector : MonoBehaviour {
 			System.Type instanceClass = System.Type.GetType(className);
 			// If the name does not resolve to a type, or the object found is not a MonoBehaviour,
 			// the result is null.
-			instanceObject =  FindObjectOfType(instanceClass) as MonoBehaviour;
+			instanceObject = instanceClass == null ? null : FindObjectOfType(instanceClass) as MonoBehaviour;
 			break;
 		}
 

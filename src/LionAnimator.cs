@@ -62,6 +62,7 @@ public class LionAnimator : CharacterAnimator
         if( lionAttack )
         {
             SpawnDirector.PoolObject( lionAttack.gameObject );
+            lionAttack = null;
         }
         inFightPlayerRoutine = false;
     }
@@ -237,6 +238,7 @@ public class LionAnimator : CharacterAnimator
         }
         
         SpawnDirector.PoolObject( lionAttack.gameObject );
+        lionAttack = null;
         faceRight = !faceRight;
         
         PlayAnimation( "shown" );

@@ -14,8 +14,10 @@ public class LookInTravelDirection : MonoBehaviour
 	
 	void FixedUpdate()
 	{
-		// Vector3.Angle is unsigned, so z rotation stays within 0 to 180.
-		transform.eulerAngles = Vector3.forward * Vector3.Angle((previousPosition - transform.position).normalized, defaultAngle);
+		// The start rotation is the one for travel along +x; the travel's angle from +x, signed by
+		// its vertical direction, is added to it.
+		Vector3 travel = transform.position - previousPosition;
+		transform.eulerAngles = defaultAngle + Vector3.forward * Vector3.Angle(Vector3.right, travel) * Mathf.Sign(travel.y);
 		previousPosition = transform.position;
 	}
 }

@@ -942,7 +942,7 @@ public class Menu : MonoBehaviour
 	{
 		blackOverlay.alpha = 1;
 		blackOverlay.enabled = true;
-		float t = 1;
+		float t = duration;
 		
 		while(t > 0)
 		{

@@ -201,6 +201,7 @@ public class TimeManager : MonoBehaviour
             while (this._gamePaused)
             {
                 yield return null;
+                previousTimeSinceStartup = Time.realtimeSinceStartup;
             }
 
             // Real time is used because Time.deltaTime shrinks as the time scale drops, which
@@ -228,6 +229,7 @@ public class TimeManager : MonoBehaviour
             while (this._gamePaused)
             {
                 yield return null;
+                previousTimeSinceStartup = Time.realtimeSinceStartup;
             }
 
             realDeltaTime = Time.realtimeSinceStartup - previousTimeSinceStartup;

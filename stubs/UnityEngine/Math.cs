@@ -250,9 +250,13 @@ namespace UnityEngine
 
 		public static float LerpAngle(float a, float b, float t)
 		{
-			float delta = Repeat(b - a, 360);
-			if(delta > 180) delta -= 360;
-			return a + delta * Clamp01(t);
+			return a + DeltaAngle(a, b) * Clamp01(t);
+		}
+
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = Repeat(target - current, 360);
+			return delta > 180 ? delta - 360 : delta;
 		}
 
 		public static float SmoothStep(float from, float to, float t)

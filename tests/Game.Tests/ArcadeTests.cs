@@ -17,7 +17,11 @@ public class ArcadeTests
 		GameRun again = new GameRun(game.prefsPath);
 		again.Play("wait 22", "click Menu/Main/Arcade", "wait 1", "click Menu/Equip/Go", "wait 10", "screen",
 			// the player flies only where it is sent: the menu's autopilot is off
-			(Action)(() => Assert.Contains("stage Player (480, 80)", again.Screen())), again.Catching(150), "screen");
+			(Action)(() => Assert.Contains("stage Player (480, 80)", again.Screen())),
+			// a game paused for 5 s and quit: the next one does not count that time, so it does not run slowed
+			"click HUD/Pause", "wait 5", "click Menu/Pause/Panel/Quit", "wait 5", "click Menu/Main/Arcade", "wait 1", "click Menu/Equip/Go", "wait 10",
+			(Action)(() => Assert.True((float)((dynamic)again.Type("TimeManager").GetField("instance").GetValue(null)).defaultTimeScale >= 1)),
+			again.Catching(150), "screen");
 		Assert.Contains("label HUD/Lives: 4", again.Output);
 		Assert.Contains("label Multiplier(Clone)/Label: x2", again.Output);
 		Assert.Matches("label HUD/Score: [1-9]", again.Output);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -68,5 +69,12 @@ public class EquipStoreTests
 		Assert.Contains("stage CrashMatSet(Clone) (480, 80)", game.Screen());
 		Assert.Equal(0, game.Prefs()["Crash Mats"]);
 		game.AssertNoError();
+
+		// the mats of a retried level are the same set, taken from the pool: in each game all three catch a bunny that no tap saves
+		GameRun again = Given.Prefs("Chapter 1Level5.unlocked\t1", "Crash Mats\t2");
+		object[] matsOnly = { "click Menu/Equip/Crash Mats", "click Menu/Equip/Go", "wait 4", "click Menu/Skip", "wait 70" };
+		again.Play(new object[] { CampaignTests.Level(again, 5), "wait 1" }.Concat(matsOnly).Concat(new object[] { "click Menu/LevelEnd/Retry", "wait 1" }).Concat(matsOnly).ToArray());
+		Assert.Equal(6, Regex.Matches(again.Output, "Audio: play Crash Mat\n").Count);
+		again.AssertNoError();
 	}
 }
