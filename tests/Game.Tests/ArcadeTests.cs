@@ -20,7 +20,7 @@ public class ArcadeTests
 			(Action)(() => Assert.Contains("stage Player (480, 80)", again.Screen())),
 			// a game paused for 5 s and quit: the next one does not count that time, so it does not run slowed
 			"click HUD/Pause", "wait 5", "click Menu/Pause/Panel/Quit", "wait 5", "click Menu/Main/Arcade", "wait 1", "click Menu/Equip/Go", "wait 10",
-			(Action)(() => Assert.True((float)((dynamic)again.Type("TimeManager").GetField("instance").GetValue(null)).defaultTimeScale >= 1)),
+			(Action)(() => Assert.True((float)again.Instance("TimeManager").defaultTimeScale >= 1)),
 			again.Catching(150), "screen");
 		Assert.Contains("label HUD/Lives: 4", again.Output);
 		Assert.Contains("label Multiplier(Clone)/Label: x2", again.Output);

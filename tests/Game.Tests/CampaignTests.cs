@@ -24,7 +24,7 @@ public class CampaignTests
 		Assert.True(game.Prefs().ContainsKey("Chapter 1Level1.passed"));
 		Assert.True(game.Prefs().ContainsKey("Chapter 1Level2.unlocked"));
 		// the last bunny took the bar past the marks of two stars at once: both lit
-		dynamic hud = game.Type("HUD").GetField("instance").GetValue(null);
+		dynamic hud = game.Instance("HUD");
 		Assert.Equal(new[] { "hud_1_star_on", "hud_2_star_on", "hud_3_star_on" }, new[] { 0, 1, 2 }.Select(i => (string)hud.successBarStars[i].spriteName));
 		game.AssertNoError();
 

@@ -103,6 +103,14 @@ public sealed class GameRun
 	}
 
 	/// <summary>
+	/// The static instance of a class of the game in this run.
+	/// </summary>
+	public dynamic Instance(string className)
+	{
+		return Type(className).GetField("instance").GetValue(null);
+	}
+
+	/// <summary>
 	/// The game's PlayerPrefs as the file keeps them.
 	/// </summary>
 	public Dictionary<string, int> Prefs()

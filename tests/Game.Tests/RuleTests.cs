@@ -11,18 +11,12 @@ using Xunit;
 /// </summary>
 public class RuleTests
 {
-	// The static instance of a class of the game in that run.
-	static dynamic Instance(GameRun game, string className)
-	{
-		return game.Type(className).GetField("instance").GetValue(null);
-	}
-
 	[Fact]
 	public void StarsFollowTheThresholdsAndTheBestIsKept()
 	{
 		GameRun game = new GameRun();
 		game.Play("wait 22");
-		dynamic chapters = Instance(game, "LevelDirector").chapters;
+		dynamic chapters = game.Instance("LevelDirector").chapters;
 		// chapter 1 level 7 fires 10 bunnies: 80% passes with one star, 90% gives two, all three
 		dynamic level = chapters[0].levels[6];
 		Assert.Equal(0, (int)level.StarsForBunniesSaved(7));
@@ -75,12 +69,12 @@ public class RuleTests
 			dynamic player = game.Call("UnityEngine.GameObject", "FindWithTag", "Player");
 			// enabled as a cannon's shot is
 			for(int i = 0; i < 6; i++)
-				Instance(game, "SpawnDirector").SpawnAtWorldPosition("AirborneBunny", player.transform.position).GetComponent(game.Type("AirborneBunny")).enabled = true;
+				game.Instance("SpawnDirector").SpawnAtWorldPosition("AirborneBunny", player.transform.position).GetComponent(game.Type("AirborneBunny")).enabled = true;
 		}), "wait 0.1", "screen");
 		// five are caught and shown on the capacity meter, the sixth flies on
 		Assert.Contains("label HUD/Safe: 5", game.Screen());
 		Assert.Single(game.Screen(), line => line.StartsWith("stage AirborneBunny(Clone)"));
-		dynamic meter = Instance(game, "HUD").capacityMeter;
+		dynamic meter = game.Instance("HUD").capacityMeter;
 		Assert.Equal("hud_capacity_on", meter.FindChild("Icon 5").GetComponent(game.Type("UISprite")).spriteName);
 		game.AssertNoError();
 	}
@@ -108,12 +102,12 @@ public class RuleTests
 			(Action)(() => game.Type("SpawnDirector").GetEvent("onSequenceComplete").AddEventHandler(null, onSequenceComplete)),
 			"click Menu/Main/Arcade", "wait 1", "click Menu/Equip/Go",
 			// a game that no lost bunny ends, so that it runs long enough
-			(Action)(() => game.Type("BaseGamemode").GetField("failsPerGame", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Instance(game, "ArcadeMode"), 1000)),
+			(Action)(() => game.Type("BaseGamemode").GetField("failsPerGame", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game.Instance("ArcadeMode"), 1000)),
 			"wait 200", "click HUD/Pause", "click Menu/Pause/Panel/Quit", "wait 5",
 			(Action)(() => {
 				mark();
 				before = fired;
-				Instance(game, "SpawnDirector").RunRandomSequenceWithDifficulty(9);
+				game.Instance("SpawnDirector").RunRandomSequenceWithDifficulty(9);
 			}), "wait 15");
 		// sequences 2 to 18 of a game: five at 1, then 2 on every other one, from the 10th on 2, then
 		// from the 17th 1 and 3 in turn
@@ -153,7 +147,7 @@ public class RuleTests
 	{
 		GameRun game = new GameRun();
 		bool completed = false, stoppedCompleted = false;
-		Action<string, Action> run = (actions, onComplete) => Instance(game, "LevelDirector").RunNewActionSequence(
+		Action<string, Action> run = (actions, onComplete) => game.Instance("LevelDirector").RunNewActionSequence(
 			((dynamic)Activator.CreateInstance(game.Type("XMLParser"))).Parse("<root>" + actions + "</root>"), onComplete);
 		Func<string, bool> shows = start => game.Screen().Any(line => line.StartsWith(start));
 		game.Play("wait 22", (Action)(() => run(Spawn("leftStage", "One", " wait=\"2\"")
@@ -170,7 +164,7 @@ public class RuleTests
 				run("<action wait=\"3\"/>" + Spawn("leftStage", "Late"), () => stoppedCompleted = true);
 			}),
 			// a stopped level ends the sequence at once, and its completion is not raised
-			"wait 1", (Action)(() => Instance(game, "LevelDirector").StopLevel()), "wait 3", "screen");
+			"wait 1", (Action)(() => game.Instance("LevelDirector").StopLevel()), "wait 3", "screen");
 		Assert.False(shows("stage Late ") || stoppedCompleted);
 		game.AssertNoError();
 	}
