@@ -141,8 +141,8 @@ public class Menu : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		levelButtons = new LevelButton[8]; // make enough previews for 8 levels per chapter
-		for(int i=1; i<=8; i++) // as generic as possible there, but could be a super long navigation sequence
+		levelButtons = new LevelButton[CampaignMode.maxLevelsPerChapter]; // make enough previews for 8 levels per chapter
+		for(int i=1; i<=CampaignMode.maxLevelsPerChapter; i++) // as generic as possible there, but could be a super long navigation sequence
 		{
 			Transform currentLevelPreview = levelGrid.FindChild("Level "+i); // store the reference while we mess with it
 			LevelButton currentLevelButton = new LevelButton(); // create a new structure to store components for the current level
