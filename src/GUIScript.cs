@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Class name differs from the file name, so Unity cannot attach it as a component.
+/// An empty component: Start and Update do nothing.
 /// </summary>
 public class GUIScript : MonoBehaviour {
 	

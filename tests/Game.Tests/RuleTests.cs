@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on: stars and pass thresholds, progress in PlayerPrefs, the capacity of
+/// The rules the game rests on: stars and pass thresholds, progress in PlayerPrefs, the capacity of
 /// five, the arcade's difficulty steps, the XML paths, and the waits and skip of action sequences.
 /// </summary>
 public class RuleTests
